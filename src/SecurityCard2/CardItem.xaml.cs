@@ -35,7 +35,7 @@ namespace SecurityCard
                 {
                     rtCardType.Fill = new SolidColorBrush(Color.FromArgb(255, 128, 125, 75));
                     txbCode.Text = String.Format("{0:0000}-{1:0000}-{2:0000}-XXXX",
-                        cardData.Data[0] , cardData.Data[1] , cardData.Data[3] );
+                        cardData.Data[0] , cardData.Data[1] , cardData.Data[2] );
                 }
             }
         }
