@@ -26,7 +26,7 @@ namespace SecurityCard
                 {
                 	if (IsolatedStorageFile.GetUserStoreForApplication().DirectoryExists("/Files"))
 	                {
-	                    string[] names = IsolatedStorageFile.GetUserStoreForApplication().GetFileNames("/Files/*");
+	                    string[] names = IsolatedStorageFile.GetUserStoreForApplication().GetFileNames("Files/*");
 	                    foreach (string name in names)
 	                    {
 		                    using (var isfs = new IsolatedStorageFileStream("/Files/" + name, FileMode.Open, IsolatedStorageFile.GetUserStoreForApplication()))
@@ -49,7 +49,7 @@ namespace SecurityCard
 	                }
                     if (IsolatedStorageFile.GetUserStoreForApplication().DirectoryExists("/CreditFiles"))
                     {
-                        string[] names = IsolatedStorageFile.GetUserStoreForApplication().GetFileNames("/CreditFiles/*");
+                        string[] names = IsolatedStorageFile.GetUserStoreForApplication().GetFileNames("CreditFiles/*");
                         foreach (string name in names)
                         {
                             using (var isfs = new IsolatedStorageFileStream("/CreditFiles/" + name, FileMode.Open, IsolatedStorageFile.GetUserStoreForApplication()))

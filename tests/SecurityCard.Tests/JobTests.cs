@@ -108,6 +108,38 @@ public class JobTests
     }
 
     [Fact]
+    public void ViewSecureCardShowsTheSlotsCode()
+    {
+        SaveArchive();
+        var shown = Start("tap lstSecure 1\nslide sldNumber 35\n");
+        Assert.Equal("/ViewSecurePage.xaml?id=" + plain.ID, Pages(shown)[1]);
+        Assert.Contains("PageTitle: 국민\ntextBlock1: 카드 번호\ntxbCardNo: 123-456\n", shown);
+        Assert.Contains("txbNumber: 01\ntxbCode: 01 01\n", shown);
+        Assert.Contains("txbNumber: 35\ntxbCode: 35 35\n", Last(shown));
+    }
+
+    [Fact]
+    public void ViewCreditCardShowsNumberExpiryAndCode()
+    {
+        SaveArchive();
+        var shown = Start("tap lstCredit 1\n");
+        Assert.Equal("/ViewCreditPage.xaml?id=" + credit.ID, Pages(shown)[1]);
+        Assert.Contains("txbNumber1: 1111\n-\ntxbNumber2: 2222\n-\ntxbNumber3: 3333\n-\ntxbNumber4: 4444\n", shown);
+        Assert.Contains("txbExpiryYear: 2030\n/\ntxbExpiryMonth: 07\ntextBlock3: 보안 코드\ntxbCode: 321\n", shown);
+    }
+
+    [Fact]
+    public void PasswordPageOpensTheCardOnlyWithItsPassword()
+    {
+        SaveArchive();
+        var shown = Start("tap lstSecure 2\ntype pwPassword no\nclick 확인\ntap lstSecure 2\ntype pwPassword pw\nclick 확인\nback\n");
+        Assert.Contains("[카드 보관함] 패스워드를 틀렸습니다.\n/MainPage.xaml", shown);
+        var password = "/PasswordPage.xaml?id=" + locked.ID;
+        Assert.Equal(new[] { "/MainPage.xaml", password, password, "/MainPage.xaml", password, password,
+            "/ViewSecurePage.xaml?id=" + locked.ID, "/MainPage.xaml" }, Pages(shown));
+    }
+
+    [Fact]
     public void DeleteOneCardAfterOk()
     {
         SaveArchive();
@@ -127,6 +159,63 @@ public class JobTests
         Assert.Equal(2, Count(shown, "lstCredit 1: 신한"));
         Assert.DoesNotContain(" 1: ", Last(shown));
         Assert.DoesNotContain(" 1: ", Start(""));
+    }
+
+    [Fact]
+    public void PinnedTileOpensTheCardOrItsPasswordPage()
+    {
+        SaveArchive();
+        var view = "/ViewSecurePage.xaml?id=" + plain.ID;
+        var password = "/PasswordPage.xaml?id=" + locked.ID;
+        var shown = Start("tap lstSecure 1\nclick 고정\nback\ntap lstCredit 1\nclick 고정\n");
+        Assert.Contains("tile: 국민 -> " + view + "\n", shown);
+        Assert.Contains("tile: 신한 -> /ViewCreditPage.xaml?id=" + credit.ID + "\n", shown);
+
+        shown = Start("", view);
+        Assert.Equal(new[] { view }, Pages(shown));
+        Assert.Contains("txbCardNo: 123-456\n", shown);
+
+        shown = Start("type pwPassword pw\nclick 확인\nclick 고정\n", password);
+        Assert.Contains("tile: 우리 -> " + password + "\n", shown);
+    }
+
+    [Fact]
+    public void FirstStartImportsTheEarlierVersionsFiles()
+    {
+        var store = IsolatedStorageFile.GetUserStoreForApplication();
+        store.CreateDirectory("Files");
+        store.CreateDirectory("CreditFiles");
+        using (var writer = new BinaryWriter(store.CreateFile("Files/국민")))
+        {
+            writer.Write("123-456");
+            for (int i = 0; i < 35 * 4; i++) writer.Write((byte)((i % 4 == 3 ? 7 : 0) ^ 0x33));
+        }
+        using (var writer = new BinaryWriter(store.CreateFile("CreditFiles/신한")))
+        {
+            foreach (short group in new short[] { 1111, 2222, 3333, 4444 }) writer.Write((short)(group ^ 0x24));
+            writer.Write(321 ^ 0x67);
+            writer.Write("2030-07-01");
+        }
+        var shown = Start("tap lstSecure 1\nback\ntap lstCredit 1\n");
+        Assert.Contains("lstSecure 1: 국민 123-456\n", shown);
+        Assert.Contains("txbCode: 00 07\n", shown);
+        Assert.Contains("txbExpiryYear: 2030\n/\ntxbExpiryMonth: 07\ntextBlock3: 보안 코드\ntxbCode: 321\n", shown);
+
+        store.DeleteFile("Files/국민");
+        store.DeleteFile("CreditFiles/신한");
+        shown = Start("");
+        Assert.Contains("lstSecure 1: 국민 123-456\n", shown);
+        Assert.Contains("lstCredit 1: 신한 1111-2222-3333-XXXX\n", shown);
+    }
+
+    [Fact]
+    public void ErrorsShowTheirMessagesAndARuntimeErrorEndsTheApp()
+    {
+        Assert.StartsWith("[카드 보관함] 탐색 오류가 발생했습니다!\n", Start("", "/NoSuchPage.xaml"));
+
+        SaveArchive();
+        var shown = Start("show\n", "/ViewCreditPage.xaml?id=999");
+        Assert.Equal("[카드 보관함] 지정한 카드 정보가 없습니다!\n[카드 보관함] 런타임 오류가 발생했습니다!\n", shown);
     }
 
     private static int Count(string output, string text) => output.Split(text).Length - 1;
