@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 
 namespace System.Windows
@@ -45,9 +46,9 @@ namespace System.Windows
                     if (target is FrameworkElement named) named.Name = attribute.Value;
                 }
                 else if (attribute.Name.Namespace != XNamespace.None) continue;
-                else if (type.GetEvent(local) is var handler && handler != null)
+                else if (type.GetEvent(local) is EventInfo handler)
                     handler.AddEventHandler(target, Delegate.CreateDelegate(handler.EventHandlerType, root, attribute.Value));
-                else if (type.GetProperty(local) is var property && property != null && property.CanWrite)
+                else if (type.GetProperty(local) is PropertyInfo property && property.CanWrite)
                     property.SetValue(target, Convert.ChangeType(attribute.Value, property.PropertyType, CultureInfo.InvariantCulture));
             }
             foreach (var child in element.Elements())

@@ -25,6 +25,7 @@ public static class Program
         Print(frame);
         for (string line; (line = Console.ReadLine()) != null; )
         {
+            if (line.Trim() == "") continue;
             Action command;
             try { command = Command(frame, line.Trim()); }
             catch (Exception) { Console.WriteLine("? " + line); continue; }
