@@ -23,17 +23,20 @@ namespace SecurityCard
             if (txbNumber == null) return;
 
             txbNumber.Text = string.Format("{0:00}", (int)sldNumber.Value);
+            txtNumber.TextChanged -= txtNumber_TextChanged;
             if (m_values[(int)sldNumber.Value - 1] != 0)
                 txtNumber.Text = string.Format("{0:0000}", m_values[(int)sldNumber.Value - 1]);
             else
                 txtNumber.Text = "";
+            txtNumber.TextChanged += txtNumber_TextChanged;
         }
         //--------------------------------------------------
         private void txtNumber_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (txtNumber.Text == "") return;
+            int value;
+            if (!int.TryParse(txtNumber.Text, out value)) return;
 
-            m_values[(int)sldNumber.Value - 1] = Convert.ToInt32(txtNumber.Text);
+            m_values[(int)sldNumber.Value - 1] = value;
             if (txtNumber.Text.Length >= 4)
                 if (sldNumber.Value != 35)
                     sldNumber.Value++;

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
@@ -24,6 +25,7 @@ namespace SecurityCard
             }
             if (txtNumber1.Text.Length < 4 || txtNumber2.Text.Length < 4 ||
                 txtNumber3.Text.Length < 4 || txtNumber4.Text.Length < 4 ||
+                (txtNumber1.Text + txtNumber2.Text + txtNumber3.Text + txtNumber4.Text + txtExpiryYear.Text + txtExpireMonth.Text).Any(c => c < '0' || c > '9') ||
                 txtName.Text.Trim() == "" || txtExpireMonth.Text == "" || (txtExpireMonth.Text!="" && Convert.ToInt32(txtExpireMonth.Text) < 1 ||
                 txtExpireMonth.Text != "" && Convert.ToInt32(txtExpireMonth.Text) > 12 || txtExpiryYear.Text.Length < 2 || 
                 txtSecureCode.Text.Trim() == ""))

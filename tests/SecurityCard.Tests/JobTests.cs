@@ -65,13 +65,17 @@ public class JobTests
     [Fact]
     public void AddSecureCardSavesItAndRefusesEmptyFields()
     {
-        var shown = Start("click 보안 카드\ntype txtName 국민\nclick 저장\ntype txtCode 9-9\ntype txtNumber 1234\ntype txtNumber 5678\nclick 저장\n");
+        var shown = Start("click 보안 카드\ntype txtName 국민\nclick 저장\ntype txtCode 9-9\ntype txtNumber 1234\ntype txtNumber 5678\n"
+            + "slide sldNumber 1\ntype txtNumber 4321\ntype txtNumber 1.\nclick 저장\n");
         Assert.Contains("[카드 보관함] 작성하지 않은 항목이 있습니다.\n/AddSecurePage.xaml", shown);
         Assert.Contains("sldNumber: 3\n", shown);
+        // Moving back to a filled slot shows its code and stays there to edit it; a non-digit is not taken.
+        Assert.Contains("sldNumber: 1\ntxbNumber: 01\ntxtNumber: 1234\n", shown);
         Assert.Contains("lstSecure 1: 국민 9-9\n", Last(shown));
 
         shown = Start("tap lstSecure 1\nslide sldNumber 2\n");
         Assert.Contains("txbCardNo: 9-9\n", shown);
+        Assert.Contains("txbCode: 43 21\n", shown);
         Assert.Contains("txbCode: 56 78\n", Last(shown));
     }
 
@@ -98,11 +102,12 @@ public class JobTests
     }
 
     [Fact]
-    public void AddCreditCardSavesItAndRefusesAMonthOutOfRange()
+    public void AddCreditCardSavesItAndRefusesAMonthOutOfRangeOrANonDigit()
     {
-        var shown = Start("click 신용 카드\ntype txtName 신한\ntype txtNumber1 1234\ntype txtNumber2 5678\ntype txtNumber3 9012\ntype txtNumber4 3456\n"
-            + "type txtSecureCode 321\ntype txtExpiryYear 2030\ntype txtExpireMonth 13\nclick 추가\ntype txtExpireMonth 7\nclick 추가\n");
-        Assert.Contains("[카드 보관함] 작성하지 않은 항목이나 잘못된 항목이 있습니다.\n/AddCreditPage.xaml", shown);
+        var shown = Start("click 신용 카드\ntype txtName 신한\ntype txtNumber1 1234\ntype txtNumber2 5678\ntype txtNumber3 9012\ntype txtNumber4 345.\n"
+            + "type txtSecureCode 321\ntype txtExpiryYear 2030\ntype txtExpireMonth 13\nclick 추가\ntype txtExpireMonth 7.\nclick 추가\n"
+            + "type txtExpireMonth 7\nclick 추가\ntype txtNumber4 3456\nclick 추가\n");
+        Assert.Equal(3, Count(shown, "[카드 보관함] 작성하지 않은 항목이나 잘못된 항목이 있습니다.\n/AddCreditPage.xaml"));
         Assert.Contains("lstCredit 1: 신한 1234-5678-9012-XXXX\n", Last(shown));
         Assert.Contains("lstCredit 1: 신한 1234-5678-9012-XXXX\n", Start(""));
     }
