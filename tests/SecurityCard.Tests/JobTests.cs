@@ -104,9 +104,9 @@ public class JobTests
     [Fact]
     public void AddCreditCardSavesItAndRefusesAMonthOutOfRangeOrANonDigit()
     {
-        var shown = Start("click 신용 카드\ntype txtName 신한\ntype txtNumber1 1234\ntype txtNumber2 5678\ntype txtNumber3 9012\ntype txtNumber4 345.\n"
+        var shown = Start("click 신용 카드\ntype txtName 신한\ntype txtNumber1 1234\ntype txtNumber2 5678\ntype txtNumber3 9012\ntype txtNumber4 3456\n"
             + "type txtSecureCode 321\ntype txtExpiryYear 2030\ntype txtExpireMonth 13\nclick 추가\ntype txtExpireMonth 7.\nclick 추가\n"
-            + "type txtExpireMonth 7\nclick 추가\ntype txtNumber4 3456\nclick 추가\n");
+            + "type txtExpireMonth 7\ntype txtNumber4 345.\nclick 추가\ntype txtNumber4 3456\nclick 추가\n");
         Assert.Equal(3, Count(shown, "[카드 보관함] 작성하지 않은 항목이나 잘못된 항목이 있습니다.\n/AddCreditPage.xaml"));
         Assert.Contains("lstCredit 1: 신한 1234-5678-9012-XXXX\n", Last(shown));
         Assert.Contains("lstCredit 1: 신한 1234-5678-9012-XXXX\n", Start(""));
