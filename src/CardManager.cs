@@ -8,7 +8,7 @@ namespace SecurityCard
 {
     public abstract class CardData
     {
-        internal static int CardID = 1;
+        internal static int NextID = 1;
         private int cardID;
         private string name = "";
         private string password = "";
@@ -16,8 +16,8 @@ namespace SecurityCard
         
         public CardData()
         {
-            cardID = CardID;
-            CardID++;
+            cardID = NextID;
+            NextID++;
         }
 
         public int ID
@@ -154,7 +154,7 @@ namespace SecurityCard
                     cd.Password = reader.ReadString();
                     cardDatas.Add(cd);
                 }
-                CardData.CardID = reader.ReadInt32();
+                CardData.NextID = reader.ReadInt32();
             }
         }
         public static void SaveTo()
@@ -184,7 +184,7 @@ namespace SecurityCard
 
                     writer.Write(cd.Password);
                 }
-                writer.Write(CardData.CardID);
+                writer.Write(CardData.NextID);
             }
         } 
         #endregion
