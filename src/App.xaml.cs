@@ -85,7 +85,7 @@ namespace SecurityCard
         // RootFrame초기화를 일회성으로 전달하십시오. (페이지 페이지)
         private bool phoneApplicationInitialized = false;
 
-        // 이 코드를 변경하여 전화 응용 프로그램을 초기화BuildNumber마십시오.
+        // 이 코드를 변경하여 전화 응용 프로그램을 초기화하지 마십시오.
         private void InitializePhoneApplication()
         {
             if (phoneApplicationInitialized)

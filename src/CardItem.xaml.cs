@@ -29,7 +29,7 @@ namespace SecurityCard
                 if (cardData is SecureCardData)
                 {
                     rtCardType.Fill = new SolidColorBrush(Color.FromArgb(255, 75, 125, 128));
-                    txbCode.Text = cardData.Code.ToString();
+                    txbCode.Text = cardData.Code;
                 }
                 else
                 {

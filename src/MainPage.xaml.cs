@@ -62,7 +62,7 @@ namespace SecurityCard
                                 cd.Data[1] = reader.ReadInt16() ^ 0x24;
                                 cd.Data[2] = reader.ReadInt16() ^ 0x24;
                                 cd.Data[3] = reader.ReadInt16() ^ 0x24;
-                                cd.Code = ((reader.ReadInt32() ^ 0x67)).ToString();
+                                cd.Code = (reader.ReadInt32() ^ 0x67).ToString();
                                 DateTime dt = DateTime.Parse(reader.ReadString());
                                 cd.Data[4] = dt.Year;
                                 cd.Data[5] = dt.Month;
@@ -94,8 +94,8 @@ namespace SecurityCard
                     else
                         NavigationService.Navigate(new Uri("/PasswordPage.xaml?id=" + cd.ID.ToString(), UriKind.Relative));
                 };
-                var cmenu = new Microsoft.Phone.Controls.ContextMenu();
-                var mi = new Microsoft.Phone.Controls.MenuItem { Header = "삭제" };
+                var cmenu = new ContextMenu();
+                var mi = new MenuItem { Header = "삭제" };
                 mi.Tap += delegate(object s, System.Windows.Input.GestureEventArgs ee)
                 {
                     if (MessageBox.Show("삭제하시겠습니까? 삭제하면 복구할 수 없습니다.", "카드 보관함", MessageBoxButton.OKCancel) == MessageBoxResult.Cancel) return;

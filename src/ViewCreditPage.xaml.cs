@@ -31,7 +31,7 @@ namespace SecurityCard
             }
 
             int id = Convert.ToInt32( NavigationContext.QueryString["id"]);
-            foreach (var c in DataManager.CardDatas.Where<CardData>((d) => (d.ID == id)))
+            foreach (var c in DataManager.CardDatas.Where(d => d.ID == id))
             {
                 cd = (CreditCardData)c;
             }
@@ -53,7 +53,7 @@ namespace SecurityCard
 
         private void ApplicationBarIconButton_Click(object sender, EventArgs e)
         {
-            Microsoft.Phone.Shell.StandardTileData data = new Microsoft.Phone.Shell.StandardTileData();
+            StandardTileData data = new StandardTileData();
             data.Title = cd.Name;
             data.BackgroundImage = new Uri("/Images/appbar.credit.rest.png", UriKind.Relative);
             data.BackBackgroundImage = new Uri("/Background.png", UriKind.Relative);
